@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Refix.Test.B;
 
 namespace Refix.Test.C
 {
@@ -18,7 +19,8 @@ namespace Refix.Test.C
                
                 return string.Format (
                        "C({0}),{1}",
-                       Assembly.GetExecutingAssembly().GetName().Version
+                       Assembly.GetExecutingAssembly().GetName().Version,
+                       new TestClassB().Test()
             );
         }
         #endregion

@@ -211,10 +211,10 @@ namespace Refix.Core.Commands
                 synchronize.Options.Options.Add(new Quiet());
             }
             
-            // Only components that still conflict or have a blank first version are synchronized.
-            // Each run reuses the same command with its arguments replaced by that single
-            // component name.
-            foreach (var c in components.Where(c =>c.Select(v=>v.Version).Distinct().Count() > 1 || String.IsNullOrEmpty(c.Select(v=>v.Version).First())))
+            // Only components that still conflict or have a blank first version are synchronized,
+            // and none when the Offline option forbids remote look-ups. Each run reuses the same
+            // command with its arguments replaced by that single component name.
+            foreach (var c in components.Where(c => !_localRepository.Offline && (c.Select(v=>v.Version).Distinct().Count() > 1 || String.IsNullOrEmpty(c.Select(v=>v.Version).First()))))
             {
                 synchronize.Options.Arguments.Clear();
                 synchronize.Options.Arguments.Add(c.Key);

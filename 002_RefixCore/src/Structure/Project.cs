@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Refix.Core.Structure
 {
@@ -22,6 +23,11 @@ namespace Refix.Core.Structure
         }
 
         public string Name { get; set; }
+
+        public bool Contains(string assemblyName, string version)
+        {
+            return References.Contains(assemblyName, version) || ProjectReferences.Any(p => p.Contains(assemblyName, version));
+        }
 
         public void AcceptVisitor(IStructureVisitor visitor)
         {

@@ -1,0 +1,7 @@
+namespace Refix.Core.Options
+{
+    /// <summary>Shows errors only.</summary>
+    public class Quiet : Option
+    {
+    }
+}
