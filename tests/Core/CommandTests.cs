@@ -62,7 +62,7 @@ namespace Refix.Tests.Core
                 Assert.Equal(1, sample.Run("resolve", "Sample.sln", "/offline", "/graph", "/plain"));
                 Assert.Contains("The conflicting versions could not be resolved.", sample.Output);
                 Assert.Contains("Refix.Test.A (1.1.0.0 => ????)", sample.Output);
-                Assert.DoesNotContain("127.0.0.1", sample.Output);
+                Assert.DoesNotContain("http://", sample.Output);
             }
         }
 
@@ -134,7 +134,7 @@ namespace Refix.Tests.Core
             using (var sample = new Sample())
             {
                 Assert.Equal(1, sample.Run("synchronize", "Refix.Test.A"));
-                Assert.Contains("The remote repository cannot be reached: http://127.0.0.1:9/GetRevision.aspx/Refix.Test.A", sample.Output);
+                Assert.Contains("The remote repository cannot be reached: http://127.0.0.1:18431/GetRevision.aspx/Refix.Test.A", sample.Output);
             }
         }
 

@@ -54,7 +54,7 @@ namespace Refix.Tests.Core
             Directory.Delete(Folder, true);
         }
 
-        private static void Copy(string source, string target)
+        internal static void Copy(string source, string target)
         {
             Directory.CreateDirectory(target);
             foreach (var file in Directory.GetFiles(source))

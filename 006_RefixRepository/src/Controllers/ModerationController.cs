@@ -20,15 +20,15 @@ namespace Refix.Repository.Controllers
         public ActionResult Approve(Guid identifier)
         {
             _repositoryModel.ProcessZipData(identifier);
-            _repositoryModel.DeleteUploadedFiles(identifier);
             _repositoryModel.SendEmail(SUBJECT, string.Format(BODY, "approved"), identifier);
+            _repositoryModel.DeleteUploadedFiles(identifier);
             return RedirectToAction("Index");
         }
 
         public ActionResult Reject(Guid identifier)
         {
-            _repositoryModel.DeleteUploadedFiles(identifier);
             _repositoryModel.SendEmail(SUBJECT, string.Format(BODY, "rejected"), identifier);
+            _repositoryModel.DeleteUploadedFiles(identifier);
             return RedirectToAction("Index");
         }
 

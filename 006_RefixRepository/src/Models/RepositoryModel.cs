@@ -152,7 +152,7 @@ namespace Refix.Repository.Models
                 Refix.Core.Configuration.LocalRepository,
                 PathUtilities.GetComponentPath(Refix.Core.Configuration.LocalRepository, componentName),
                 filename,
-                MergeDirection.From);
+                MergeDirection.Upload);
         }
 
         public void ProcessZipData(byte[] zip, string component, string version, string email)
@@ -173,7 +173,7 @@ namespace Refix.Repository.Models
                     Refix.Core.Configuration.LocalRepository,
                     PathUtilities.GetComponentPath(Refix.Core.Configuration.LocalRepository, component),
                     filename,
-                    MergeDirection.From);
+                    MergeDirection.Upload);
                 File.Delete(filename);
             }
             else

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Refix.Repository.MvcApplication" Language="C#" %>
