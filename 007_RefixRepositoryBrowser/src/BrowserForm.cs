@@ -40,6 +40,11 @@ namespace Refix.RepositoryBrowser
 
         private void BindTreeViewToRepositoryModel()
         {
+            if (InvokeRequired)
+            {
+                Invoke(new Action(BindTreeViewToRepositoryModel));
+                return;
+            }
             ClearTreeView();
             AddTreeViewNodesRecursive(null, Model.Repository);
             UseWaitCursor = false;
@@ -76,8 +81,10 @@ namespace Refix.RepositoryBrowser
                 Model = Model,
                 RepositoryModelFactory = new RepositoryModelFactory()
             };
-            // The initial load of the configured local repository runs on a background thread.
-            SetDirectory(Configuration.LocalRepository);
+            // The initial load of the configured local repository runs on a background thread,
+            // once the window is shown: Mono leaves the controls of a form that was disabled before
+            // it was shown deaf to the mouse after it is enabled again.
+            Shown += (o, e) => SetDirectory(Configuration.LocalRepository);
         }
 
         private void SetDirectory(string directory)
