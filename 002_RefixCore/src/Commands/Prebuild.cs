@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -52,7 +53,7 @@ namespace Refix.Core.Commands
             return true;
         }
 
-        private static void PointReferencesAt(string projectFileName, System.Collections.Generic.List<Reference> references, string folder)
+        private static void PointReferencesAt(string projectFileName, List<Reference> references, string folder)
         {
             var project = XDocument.Load(projectFileName, LoadOptions.PreserveWhitespace);
             foreach (var element in project.Descendants().Where(e => e.Name.LocalName == "Reference").ToList())
