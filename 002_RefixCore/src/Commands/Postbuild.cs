@@ -33,7 +33,7 @@ namespace Refix.Core.Commands
                 var assemblyName = XDocument.Load(projectFile.FileName).Descendants().Where(e => e.Name.LocalName == "AssemblyName").Select(e => e.Value).FirstOrDefault()
                                    ?? Path.GetFileNameWithoutExtension(projectFile.FileName);
                 var output = Path.Combine(Path.GetDirectoryName(projectFile.FileName), Path.Combine("bin", configuration));
-                var file = new[] { ".dll", ".exe" }.Select(e => Path.Combine(output, assemblyName + e)).FirstOrDefault(File.Exists);
+                var file = FindAssemblyFile(output, assemblyName);
                 if (file == null)
                 {
                     OutputWriter.WriteLine(OutputVerbosity.Quiet, ResourceDispenser.GetString("POSTBUILD_OUTPUT_NOT_FOUND"), assemblyName, output);

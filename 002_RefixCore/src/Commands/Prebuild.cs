@@ -60,7 +60,7 @@ namespace Refix.Core.Commands
             {
                 var name = ((string)element.Attribute("Include") ?? string.Empty).Split(',')[0].Trim();
                 var reference = references.FirstOrDefault(r => r.AssemblyName == name);
-                var file = reference == null ? null : new[] { ".dll", ".exe" }.Select(e => Path.Combine(folder, name + e)).FirstOrDefault(File.Exists);
+                var file = reference == null ? null : FindAssemblyFile(folder, name);
                 if (file == null) continue;
 
                 if (!reference.SpecifiedVersion.IsNullOrEmpty())

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 
 namespace Refix.Core.Commands
 {
@@ -34,6 +35,14 @@ namespace Refix.Core.Commands
             }
             FileName = solutionFiles[0].FullName;
             return true;
+        }
+
+        /// <summary>
+        /// The assembly's file in the folder, a library or else an executable; null when neither is there.
+        /// </summary>
+        protected static string FindAssemblyFile(string folder, string assemblyName)
+        {
+            return new[] { ".dll", ".exe" }.Select(e => Path.Combine(folder, assemblyName + e)).FirstOrDefault(File.Exists);
         }
     }
 }

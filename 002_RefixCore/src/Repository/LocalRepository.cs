@@ -201,7 +201,7 @@ namespace Refix.Core.Repository
 
         public void BackupVersionFile(Component component)
         {
-            var file = Path.Combine(PathUtilities.GetComponentPath(BaseDirectory, component.Name), VersionFileName);
+            var file = GetVersionFile(component.Name);
             if (File.Exists(file))
                 File.Copy(file, file + "." + DateTime.Now.ToString("yyyyMMddHHmmss") + FileExtensions.BackupFile, true);
         }
@@ -271,6 +271,11 @@ namespace Refix.Core.Repository
             return Remote.GetComponentRevision(assemblyName);
         }
 
+        private string GetVersionFile(string assemblyName)
+        {
+            return Path.Combine(PathUtilities.GetComponentPath(BaseDirectory, assemblyName), VersionFileName);
+        }
+
         private string GetVersionFolder(string assemblyName, string version)
         {
             return Path.Combine(PathUtilities.GetComponentPath(BaseDirectory, assemblyName), version);
@@ -287,7 +292,7 @@ namespace Refix.Core.Repository
 
         private Component ReadComponent(string assemblyName)
         {
-            var file = Path.Combine(PathUtilities.GetComponentPath(BaseDirectory, assemblyName), VersionFileName);
+            var file = GetVersionFile(assemblyName);
             if (!File.Exists(file)) return null;
             using (var stream = File.OpenRead(file))
                 return (Component)Serializer.Deserialize(stream);
