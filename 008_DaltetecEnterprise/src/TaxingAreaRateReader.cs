@@ -27,15 +27,15 @@ namespace Daltetec.Enterprise
         /// </returns>
         public TaxingAreaRate Read()
         {
-            // A null or empty line or the trailer marker ends the record stream, so the reader
-            // returns null from then on.
             var line = ReadLine();
-            if (string.IsNullOrEmpty(line) || line.StartsWith(TrailerMark))
-                return null;
             // Only one header line is skipped; a header that is not the first line is still
             // detected and skipped here.
-            if (line.StartsWith(HeaderMark)) 
+            if (line != null && line.StartsWith(HeaderMark)) 
                 line = ReadLine();
+            // A null or empty line or the trailer marker ends the record stream, so the reader
+            // returns null from then on.
+            if (string.IsNullOrEmpty(line) || line.StartsWith(TrailerMark))
+                return null;
             return Parse(line);
         }
 
