@@ -39,6 +39,13 @@ namespace Refix.Tests.Core
                 Assert.Contains("<Reference AssemblyName=\"Refix.Test.B\" ResolvedVersion=\"1.0.0.0\" />", app);
                 Assert.Contains("<BindingRedirect AssemblyName=\"Refix.Test.A\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"1.1.0.0\"", app);
                 Assert.Contains("AssemblyName=\"Refix.Test.C\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"1.0.1.0\"", sample.Read("Lib", "Lib.csproj.refix"));
+
+                // Lib reaching A only through C (changed) and B (unchanged) still gets A's redirect.
+                sample.Edit("Lib/Lib.csproj", "Refix.Test.B, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", "System.Xml");
+                sample.Edit("App/App.csproj", "<Reference Include=\"Refix.Test.B\" />", "");
+                File.Delete(sample.Path("Lib", "Lib.csproj.refix"));
+                Assert.Equal(0, sample.Run("resolve", "/offline"));
+                Assert.Contains("<BindingRedirect AssemblyName=\"Refix.Test.A\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"1.1.0.0\"", sample.Read("Lib", "Lib.csproj.refix"));
             }
         }
 
@@ -49,7 +56,10 @@ namespace Refix.Tests.Core
             {
                 Assert.Equal(0, sample.Run("resolve", "/upgrade:Refix.Test.A", "/offline"));
                 Assert.Contains("Upgraded Refix.Test.A from 1.1.0.0 to 2.0.0.0.", sample.Output);
-                Assert.Contains("SpecifiedVersion=\"1.1.0.0\" ResolvedVersion=\"2.0.0.0\"", sample.Read("App", "App.csproj.refix"));
+                var app = sample.Read("App", "App.csproj.refix");
+                Assert.Contains("SpecifiedVersion=\"1.1.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
+                // The redirect follows the upgrade, not the resolution before it.
+                Assert.Contains("<BindingRedirect AssemblyName=\"Refix.Test.A\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
             }
         }
 

@@ -324,6 +324,8 @@ namespace Refix.Core.Commands
         private void RewriteProjectFile(IEnumerable<BinaryReference> versions, ProjectFile projectFile)
         {
             var xmlFile = projectFile.GetDependencyFile();
+            // The redirects of an earlier resolution are dropped; only the current one's are written.
+            xmlFile.AssemblyBindingRedirects.Clear();
 
             foreach (var reference in xmlFile.References)
             {
@@ -380,6 +382,16 @@ namespace Refix.Core.Commands
                         projectFile.AssemblyBindingRedirects.Add(reference);
                     }
                     AddAssemblyBindings(versions, projectFile, target.Dependencies);
+                }
+                else
+                {
+                    // An unchanged dependency is walked through too, so changed versions below it
+                    // still get redirects.
+                    var unchanged = _localRepository.GetComponentVersion(dependency.Name, dependency.Version);
+                    if (unchanged != null)
+                    {
+                        AddAssemblyBindings(versions, projectFile, unchanged.Dependencies);
+                    }
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace Refix.Core.Repository
         private static readonly XmlSerializer Serializer = new XmlSerializer(typeof(Component));
 
         public LocalRepository()
-            : this(Configuration.LocalRepository ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Path.Combine("Refix", "Repository")))
+            : this(Configuration.LocalRepository ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), Path.Combine("Refix", "Repository")))
         {
         }
 
