@@ -10,6 +10,9 @@ namespace Refix.Tests.Repository
         [Fact]
         public void RoutesMapTheAddressesThatTheClientCalls()
         {
+            // Routing a request under Mono moves ConfigurationManager onto the (absent) web
+            // configuration; the client's settings are read before, as in refix, for the other tests.
+            Assert.Equal("repository", Refix.Core.Configuration.LocalRepository);
             var routes = new RouteCollection();
             MvcApplication.RegisterRoutes(routes);
 
