@@ -6,6 +6,7 @@ using Refix.Core.Repository;
 using Refix.RepositoryBrowser.Models;
 using Refix.RepositoryBrowser.Presenters;
 using Refix.Tests.Core;
+using Refix.Tests.Repository;
 using Xunit;
 
 namespace Refix.Tests.RepositoryBrowser
@@ -95,11 +96,27 @@ namespace Refix.Tests.RepositoryBrowser
         }
 
         [Fact]
-        public void UploadAndSynchronizeReportAnUnreachableRemoteRepository()
+        public void UploadAndSynchronizeReportAnUnreachableRemoteRepositoryAndSynchronizeTheShownOne()
         {
             Assert.False(_presenter.UploadRepositoryItem(Version("A", "1.0.0.0")));
             _presenter.SynchronizeRepositoryItem(Version("B", "1.0.0.0"));
             Assert.Equal("Refix.Test.B could not be synchronized with the remote repository.", _errors.Single());
+
+            // Another folder is shown, whose B has a local change that the configured folder lacks.
+            Sample.Copy(_sample.Path("repository"), _sample.Path("shown"));
+            Directory.Delete(_sample.Path("repository", "Refix", "Test", "B"), true);
+            _presenter.SetDirectory(_sample.Path("shown"));
+            var version = Version("B", "1.0.0.0");
+            version.ComponentVersion.ReplaceWithVersion = "1.0.0.0";
+            _presenter.SaveRepositoryItem(version);
+            using (var servers = new Servers())
+            {
+                _presenter.SynchronizeRepositoryItem(Version("B", "1.0.0.0"));
+                var server = new LocalRepository(Path.Combine(servers.MainApp, "App_Data", "Repository"));
+                Assert.Equal("1.0.0.0", server.GetComponent("Refix.Test.B", false).Versions[0].ReplaceWithVersion);
+            }
+            Assert.False(Directory.Exists(_sample.Path("repository", "Refix", "Test", "B")));
+            Assert.Single(_errors);
         }
 
         private RepositoryItem Version(string component, string number)

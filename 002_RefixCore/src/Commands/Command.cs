@@ -13,6 +13,11 @@ namespace Refix.Core.Commands
     {
         public CommandWithOptions Options { get; set; }
 
+        /// <summary>
+        /// The local repository folder that the command works on; unset, the configured one.
+        /// </summary>
+        public string RepositoryDirectory { get; set; }
+
         protected abstract string HelpText { get; }
 
         public virtual bool Validate()
@@ -48,7 +53,7 @@ namespace Refix.Core.Commands
 
         protected LocalRepository GetLocalRepository()
         {
-            return new LocalRepository();
+            return RepositoryDirectory == null ? new LocalRepository() : new LocalRepository(RepositoryDirectory);
         }
     }
 }

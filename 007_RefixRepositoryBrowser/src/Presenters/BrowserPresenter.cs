@@ -96,14 +96,14 @@ namespace Refix.RepositoryBrowser.Presenters
         }
 
         /// <summary>
-        /// Runs the Synchronize command on the selected version's component, then shows the
-        /// repository again.
+        /// Runs the Synchronize command on the selected version's component in the shown repository,
+        /// then shows the repository again.
         /// </summary>
         public void SynchronizeRepositoryItem(RepositoryItem item)
         {
             Run(() =>
             {
-                var synchronize = new Synchronize();
+                var synchronize = new Synchronize { RepositoryDirectory = item.RootDirectory };
                 new CommandWithOptions(synchronize).Arguments.Add((item.Component ?? item.Parent.Component).Name);
                 if (!synchronize.Execute())
                     Model.ReportError(string.Format("{0} could not be synchronized with the remote repository.", synchronize.Options.Arguments[0]));
