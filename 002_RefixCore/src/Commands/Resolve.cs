@@ -360,38 +360,28 @@ namespace Refix.Core.Commands
                 var dependency1 = dependency;
 
                 var version = versions.SingleOrDefault(v => v.Name == dependency1.Name && v.OriginalVersion == dependency1.Version);
-                if (version != null)
+                // The store is looked up by the dependency's own version, the original one of a
+                // changed version, so the redirect carries the culture and public key of the
+                // version being redirected from. A missing entry there would throw on target.
+                var target = _localRepository.GetComponentVersion(dependency.Name, dependency.Version);
+                // At most one redirect is added per assembly name, and the first one wins. The
+                // recursion continues regardless, through changed and unchanged dependencies
+                // alike, so transitive dependencies still get redirects.
+                if (version != null && !projectFile.AssemblyBindingRedirects.Any(r => r.AssemblyName == version.Name))
                 {
-                    // The store is looked up by the original version, so the redirect carries the
-                    // culture and public key of the version being redirected from. A missing entry
-                    // there would throw on target.
-                    var target = _localRepository.GetComponentVersion(dependency.Name, version.OriginalVersion);
-                    // At most one redirect is added per assembly name, and the first one wins. The
-                    // recursion continues regardless, so transitive dependencies still get
-                    // redirects.
-                    if (!projectFile.AssemblyBindingRedirects.Any(r => r.AssemblyName == version.Name))
-                    {
-                        var reference = new Reference
-                                            {
-                                                AssemblyName = version.Name,
-                                                Culture = target.Culture,
-                                                PublicKeyToken = target.PublicKey,
-                                                SpecifiedVersion = version.OriginalVersion,
-                                                ResolvedVersion = version.ResolvedVersion
-                                            };
-                        projectFile.AssemblyBindingRedirects.Add(reference);
-                    }
-                    AddAssemblyBindings(versions, projectFile, target.Dependencies);
+                    var reference = new Reference
+                                        {
+                                            AssemblyName = version.Name,
+                                            Culture = target.Culture,
+                                            PublicKeyToken = target.PublicKey,
+                                            SpecifiedVersion = version.OriginalVersion,
+                                            ResolvedVersion = version.ResolvedVersion
+                                        };
+                    projectFile.AssemblyBindingRedirects.Add(reference);
                 }
-                else
+                if (target != null)
                 {
-                    // An unchanged dependency is walked through too, so changed versions below it
-                    // still get redirects.
-                    var unchanged = _localRepository.GetComponentVersion(dependency.Name, dependency.Version);
-                    if (unchanged != null)
-                    {
-                        AddAssemblyBindings(versions, projectFile, unchanged.Dependencies);
-                    }
+                    AddAssemblyBindings(versions, projectFile, target.Dependencies);
                 }
             }
         }
