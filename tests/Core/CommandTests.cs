@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Refix.Core.Repository;
 using Refix.Test.C;
 using Xunit;
 
@@ -34,6 +35,8 @@ namespace Refix.Tests.Core
                 Assert.Equal(0, sample.Run("resolve", "/graph", "/plain"));
                 Assert.Contains("No conflicting versions remain after 1 round.", sample.Output);
                 Assert.Contains("|  |  |  \\--Refix.Test.A (1.0.0.0 => 1.1.0.0)", sample.Output);
+                // App's unversioned B has the dependencies of the version it is given.
+                Assert.Contains("|  \\--Refix.Test.B ( => 1.0.0.0)" + System.Environment.NewLine + "|     \\--Refix.Test.A (1.0.0.0 => 1.1.0.0)", sample.Output);
                 var app = sample.Read("App", "App.csproj.refix");
                 // B, unversioned in App, takes the highest version in use; C 1.0.0.0 is replaced.
                 Assert.Contains("<Reference AssemblyName=\"Refix.Test.B\" ResolvedVersion=\"1.0.0.0\" />", app);
@@ -50,6 +53,19 @@ namespace Refix.Tests.Core
         }
 
         [Fact]
+        public void ResolvePinsAComponentThatNoProjectGivesAVersionToTheHighestInTheRepository()
+        {
+            using (var sample = new Sample())
+            {
+                sample.Edit("Lib/Lib.csproj", "Refix.Test.B, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null", "Refix.Test.B");
+                sample.Edit("Lib/Lib.csproj", "<Reference Include=\"Refix.Test.C, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null\" />", "");
+                Assert.Equal(0, sample.Run("resolve", "/offline"));
+                Assert.Contains("<Reference AssemblyName=\"Refix.Test.B\" ResolvedVersion=\"1.0.0.0\" />", sample.Read("App", "App.csproj.refix"));
+                Assert.Contains("<Reference AssemblyName=\"Refix.Test.B\" ResolvedVersion=\"1.0.0.0\" />", sample.Read("Lib", "Lib.csproj.refix"));
+            }
+        }
+
+        [Fact]
         public void ResolveUpgradesToANewerCompatibleVersion()
         {
             using (var sample = new Sample())
@@ -60,6 +76,26 @@ namespace Refix.Tests.Core
                 Assert.Contains("SpecifiedVersion=\"1.1.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
                 // The redirect follows the upgrade, not the resolution before it.
                 Assert.Contains("<BindingRedirect AssemblyName=\"Refix.Test.A\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
+            }
+        }
+
+        [Fact]
+        public void ResolveUpgradeTriesTheNextVersionOnTheSolutionAsItWasBeforeAFailedOne()
+        {
+            using (var sample = new Sample())
+            {
+                // B 2.0.0.0 needs A 2.0.0.0, which A 1.1.0.0 no longer allows; B 2.1.0.0 needs nothing.
+                sample.Edit("repository/Refix/Test/A/versions.xml", "<AlternativeVersions><AlternativeVersion Number=\"2.*\" /></AlternativeVersions>", "");
+                var repository = new LocalRepository(sample.Path("repository"));
+                var component = repository.GetComponent("Refix.Test.B", false);
+                component.Versions[0].Dependencies.Clear();
+                component.Versions[0].AlternativeVersions.Add(new AlternativeVersion { Number = "2.*" });
+                component.Versions.Add(new ComponentVersion { Number = "2.0.0.0", Dependencies = { new Dependency { Name = "Refix.Test.A", Version = "2.0.0.0" } } });
+                component.Versions.Add(new ComponentVersion { Number = "2.1.0.0" });
+                repository.PutComponent(component);
+
+                Assert.Equal(0, sample.Run("resolve", "/upgrade:Refix.Test.B", "/offline"));
+                Assert.Contains("Upgraded Refix.Test.B from 1.0.0.0 to 2.1.0.0.", sample.Output);
             }
         }
 
@@ -88,6 +124,12 @@ namespace Refix.Tests.Core
                 sample.Edit("App/App.csproj", "Refix.Test.A, Version=3.0.0.0", "Refix.Test.Z, Version=1.0.0.0");
                 Assert.Equal(1, sample.Run("resolve", "/offline"));
                 Assert.Contains("Assembly Refix.Test.Z is not in the repository.", sample.Output);
+
+                // A replacement version that is not there fails it too.
+                File.Delete(sample.Path("App", "App.csproj.refix"));
+                sample.Edit("App/App.csproj", "Refix.Test.Z", "Refix.Test.A");
+                sample.Edit("repository/Refix/Test/C/versions.xml", "Number=\"1.0.1.0\"", "Number=\"1.0.1.0\" ReplaceWithVersion=\"1.0.2.0\"");
+                Assert.Equal(1, sample.Run("resolve", "/offline"));
             }
         }
 

@@ -22,6 +22,16 @@ namespace Refix.Tests.Core
         }
 
         [Fact]
+        public void VersionNumberComparerRanksByNumberAndAShorterVersionBelowALongerOne()
+        {
+            var comparer = new VersionNumberComparer();
+            Assert.True(comparer.Compare("1.2", "1.10") < 0);
+            Assert.True(comparer.Compare("1.0", "1.0.1") < 0);
+            Assert.True(comparer.Compare("1.0.1", "1.0") > 0);
+            Assert.Equal(0, comparer.Compare("1.0.1", "1.0.1"));
+        }
+
+        [Fact]
         public void PositionOfMarksTheLastItemEvenWhenAlone()
         {
             var items = new List<string> { "a", "b", "c" };

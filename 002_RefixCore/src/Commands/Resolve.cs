@@ -141,6 +141,7 @@ namespace Refix.Core.Commands
         private void TryUpgrade(Solution solution, IEnumerable<IGrouping<string, ReferenceVersion>> components, SolutionFile solutionFile, string componentToUpgrade, ReferenceVersion reference, ComponentVersion version)
         {
             var oldVersion = reference.Version;
+            var saved = solution.ToList().ConvertAll(r => new { Reference = r, r.ResolvedVersion, References = r.References.ToList() });
             reference.Version = version.Number;
             var upgrade = componentToUpgrade;
             var versionNumber = version.Number;
@@ -151,14 +152,13 @@ namespace Refix.Core.Commands
                 .ForEach(r => r.ResolvedVersion = versionNumber));
             var result = TryToResolve(solution, solutionFile, components);
             
-            // On failure both the grouped reference and every project reference go back to the old
-            // version, leaving the solution as it was before the attempt.
+            // On failure the grouped reference goes back to the old version and every reference in
+            // the tree to the version and dependencies it had, leaving the solution as it was before
+            // the attempt.
             if (!result)
             {
                 reference.Version = oldVersion;
-                solution.Projects
-                    .ForEach(p => p.References.Where(r => r.Name == upgrade)
-                    .ForEach(r => r.ResolvedVersion = oldVersion));
+                saved.ForEach(s => { s.Reference.ResolvedVersion = s.ResolvedVersion; s.Reference.References.Clear(); s.Reference.References.AddRange(s.References); });
             }
         }
 
@@ -450,15 +450,14 @@ namespace Refix.Core.Commands
             {
                 var component = _localRepository.GetComponent(unresolvedComponent.Key);
 
-                // A lone reference with no version is pinned to the highest version in the local
-                // store and marked as a candidate. The later loop recomputes IsCandidate; with one
-                // entry it compares only against itself, so the flag stays true. The component is
-                // assumed present in the store with at least one version, or this throws.
-                if (unresolvedComponent.Value.Count == 1 && unresolvedComponent.Value[0].Version.IsNullOrEmpty())
+                // References with no version at all are pinned to the highest version in the local
+                // store and marked as candidates. The later loop recomputes IsCandidate; the entries
+                // then all agree, so the flag stays true. The component is assumed present in the
+                // store with at least one version, or this throws.
+                if (unresolvedComponent.Value.All(v => v.Version.IsNullOrEmpty()))
                 {
                     var lastVersion = component.Versions.OrderBy(v => v.Number, versionNumberComparer).Last().Number;
-                    unresolvedComponent.Value[0].Version = lastVersion;
-                    unresolvedComponent.Value[0].IsCandidate = true;
+                    unresolvedComponent.Value.ForEach(v => { v.Version = lastVersion; v.IsCandidate = true; });
                 } 
 
                 foreach (var version in unresolvedComponent.Value)

@@ -29,10 +29,11 @@ namespace Refix.Core.Repository
 
                 index++;
 
+                // A version that runs out of parts first, with the same leading parts, is the lower.
                 if (index >= xParts.Length && index < yParts.Length)
-                    return 1;
-                if (index >= yParts.Length && index < xParts.Length)
                     return -1;
+                if (index >= yParts.Length && index < xParts.Length)
+                    return 1;
 
             } while (index < xParts.Length);
 

@@ -53,15 +53,14 @@ namespace Refix.Core.Structure
 
             foreach (var reference in References)
             {
-                // System assemblies are skipped, yet their position still counts in the list, so
-                // the last visited reference may not be marked last.
+                // System assemblies are skipped, and their positions do not count in the list.
                 if (reference.Name.IsSystemAssemblyName()) continue;
                 if (positionAwareStructureVisitor != null)
                 {
                     // The flag tells the visitor that this reference hangs directly under a
                     // project, and it is cleared after the visit.
                     positionAwareStructureVisitor.ProjectParent = true;
-                    positionAwareStructureVisitor.NextPosition = References.PositionOf(reference);
+                    positionAwareStructureVisitor.NextPosition = References.Where(r => !r.Name.IsSystemAssemblyName()).ToList().PositionOf(reference);
                 }
                 visitor.Visit(reference);
                 if (positionAwareStructureVisitor != null)

@@ -56,8 +56,8 @@ namespace Refix.Core.Structure
 
         /// <summary>
         /// Binary references for every project are built first, then missing versions are filled
-        /// in, and only after that are project references linked, because linking looks up projects
-        /// that have already been added.
+        /// in and the references given them built, and only after that are project references
+        /// linked, because linking looks up projects that have already been added.
         /// </summary>
         private bool ConstructSolutionAndVerifyDependenciesAgainstRepository(SolutionFile solutionFile,
                                                                              out Solution solution)
@@ -79,6 +79,10 @@ namespace Refix.Core.Structure
             }
 
             AssignHighestVersionNumbersToUnversionedReferences(solutionFile, solution);
+
+            // References that have only now been given a version get their dependencies too.
+            if (!AddBinaryReferences(solution.Projects.SelectMany(p => p.References).Where(r => r.OriginalVersion.IsNullOrEmpty())))
+                return false;
 
             foreach (ProjectFile projectFile in solutionFile.CachedProjectFiles.Values)
             {
@@ -181,7 +185,8 @@ namespace Refix.Core.Structure
 
         /// <summary>
         /// Returns true and adds nothing for system assemblies and for unversioned references. It
-        /// returns false only when the top-level version is missing from the repository.
+        /// returns false only when the top-level version, or a replacement for it, is missing from the
+        /// repository.
         /// </summary>
         public bool AddBinaryReferences(BinaryReference reference)
         {
@@ -196,13 +201,15 @@ namespace Refix.Core.Structure
             if (componentVersion == null)
                 return false;
 
-            // Replacements are followed until a version has none. A missing replacement version
-            // would make componentVersion null and throw here, and a replacement cycle never ends.
+            // Replacements are followed until a version has none; a missing replacement version
+            // returns false like a missing version, and a replacement cycle never ends.
             while (!componentVersion.ReplaceWithVersion.IsNullOrEmpty())
             {
                 reference.ResolvedVersion = componentVersion.ReplaceWithVersion;
                 componentVersion = _localRepository.GetComponentVersion(reference.Name,
                                                                         reference.ResolvedVersion);
+                if (componentVersion == null)
+                    return false;
             }
 
             foreach (Dependency dependency in componentVersion.Dependencies)
