@@ -25,6 +25,9 @@ namespace Refix.Tests.Repository
         public void PagesBrowseTheRepositoryAndSummarizeIt()
         {
             Assert.Contains("href=\"/Home.aspx/Index/Refix\">Refix</a>", Servers.Request("GET", Servers.Main + "/").Text);
+            Assert.Contains("href=\"/Home.aspx/Index/Refix\">Refix</a>", Servers.Request("GET", Servers.Main + "/Home.aspx").Text);
+            // Only folders inside the repository are shown.
+            Assert.Equal(404, Servers.Request("GET", Servers.Main + "/Home.aspx/Index/Refix~..~..").Status);
             var component = Servers.Request("GET", Servers.Main + "/Home.aspx/Index/Refix~Test~A").Text;
             Assert.Contains("href=\"/Home.aspx/Index/Refix~Test\">..</a>", component);
             Assert.Contains("<a href=\"/Get.aspx/Refix.Test.A/2.0.0.0\">2.0.0.0</a>", component);
@@ -97,6 +100,9 @@ namespace Refix.Tests.Repository
                 var versions = Servers.Request("GET", Servers.Upstream + "/Home.aspx/Index/Refix~Test~A").Text;
                 Assert.Contains(">5.0.0.0</a>", versions);
                 Assert.DoesNotContain(">6.0.0.0</a>", versions);
+                // The uploader is told of both.
+                Assert.Contains(_servers.Mails.Messages, m => m.Contains("To: me@example.com") && m.Contains("The moderator has approved your uploaded component, version 5.0.0.0 of Refix.Test.A."));
+                Assert.Contains(_servers.Mails.Messages, m => m.Contains("The moderator has rejected your uploaded component, version 6.0.0.0 of Refix.Test.A."));
 
                 Assert.Equal(401, Servers.Request("PUT", Servers.Upstream + "/Synchronize.aspx/Refix.Test.A", zip).Status);
                 Assert.Equal(401, Servers.Request("PUT", Servers.Denying + "/AcceptUpload.aspx/Refix.Test.A/7.0.0.0", zip).Status);
@@ -119,6 +125,8 @@ namespace Refix.Tests.Repository
             Assert.Equal(302, signedIn.Status);
             Assert.EndsWith("/Home.aspx/Index", signedIn.Location);
             Assert.EndsWith("/Home.aspx/Summary", Servers.Request("POST", Servers.Main + "/Account.aspx/LogOn", Encoding.ASCII.GetBytes("UserName=admin&Password=admin&returnUrl=%2FHome.aspx%2FSummary")).Location);
+            // A return address on another site is not followed.
+            Assert.EndsWith("/Home.aspx/Index", Servers.Request("POST", Servers.Main + "/Account.aspx/LogOn", Encoding.ASCII.GetBytes("UserName=admin&Password=admin&returnUrl=http%3A%2F%2Fexample.com%2F")).Location);
             Assert.Contains("The user name or password provided is incorrect.", Servers.Request("POST", Servers.Main + "/Account.aspx/LogOn", Encoding.ASCII.GetBytes("UserName=admin&Password=wrong")).Text);
             Assert.Contains("The Password field is required.", Servers.Request("POST", Servers.Main + "/Account.aspx/LogOn", Encoding.ASCII.GetBytes("UserName=admin&Password=")).Text);
             Assert.Equal(302, Servers.Request("GET", Servers.Main + "/Account.aspx/LogOff").Status);

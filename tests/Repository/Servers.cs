@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -13,7 +15,8 @@ namespace Refix.Tests.Repository
     /// <summary>
     /// Three copies of the repository web app, each served by 006_RefixRepository/serve on this
     /// machine: Main (Direct uploads, the sample repository, Upstream as its own remote: the one the
-    /// tests' refix talks to), Upstream (moderated uploads, an empty repository) and Denying.
+    /// tests' refix talks to), Upstream (moderated uploads, an empty repository, mail to uploaders
+    /// sent to Mails) and Denying.
     /// </summary>
     public class Servers : IDisposable
     {
@@ -26,6 +29,7 @@ namespace Refix.Tests.Repository
 
         public Servers()
         {
+            Mails = new Mailbox(18434);
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "006_RefixRepository", "serve")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
@@ -42,6 +46,8 @@ namespace Refix.Tests.Repository
         public string MainApp { get; private set; }
 
         public string UpstreamApp { get; private set; }
+
+        public Mailbox Mails { get; private set; }
 
         public static Response Request(string method, string url, byte[] body = null)
         {
@@ -82,6 +88,7 @@ namespace Refix.Tests.Repository
             }
             foreach (var app in _apps)
                 Directory.Delete(app, true);
+            Mails.Dispose();
         }
 
         private static string App(string source, string repository, string mode, string remote, string email)
@@ -101,6 +108,9 @@ namespace Refix.Tests.Repository
                 if (key == "Refix.Upload.Mode") setting.SetAttributeValue("value", mode);
                 if (key == "Refix.Repository.Remote") setting.SetAttributeValue("value", remote);
                 if (key == "Refix.Upload.Email") setting.SetAttributeValue("value", email);
+                if (key == "Refix.Email.Enabled") setting.SetAttributeValue("value", mode == "Moderated");
+                if (key == "Refix.Email.Host") setting.SetAttributeValue("value", "127.0.0.1");
+                if (key == "Refix.Email.Port") setting.SetAttributeValue("value", 18434);
             }
             config.Save(Path.Combine(app, "Web.config"));
             return app;
@@ -130,6 +140,70 @@ namespace Refix.Tests.Repository
                 Thread.Sleep(500);
             }
             throw new TimeoutException(server + " did not start.");
+        }
+    }
+
+    /// <summary>
+    /// An SMTP server on 127.0.0.1 that keeps the text of each message it is sent.
+    /// </summary>
+    public class Mailbox : IDisposable
+    {
+        private readonly TcpListener _listener;
+
+        public Mailbox(int port)
+        {
+            Messages = new List<string>();
+            _listener = new TcpListener(IPAddress.Loopback, port);
+            _listener.Start();
+            new Thread(Receive) { IsBackground = true }.Start();
+        }
+
+        public List<string> Messages { get; private set; }
+
+        private void Receive()
+        {
+            try
+            {
+                while (true)
+                    using (var client = _listener.AcceptTcpClient())
+                        Converse(client.GetStream());
+            }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
+            {
+            }
+        }
+
+        private void Converse(Stream stream)
+        {
+            var reader = new StreamReader(stream);
+            var writer = new StreamWriter(stream) { AutoFlush = true, NewLine = "\r\n" };
+            try
+            {
+                writer.WriteLine("220 127.0.0.1");
+                string line;
+                while ((line = reader.ReadLine()) != null && !line.StartsWith("QUIT"))
+                {
+                    if (line.StartsWith("DATA"))
+                    {
+                        writer.WriteLine("354 End with .");
+                        var message = new StringBuilder();
+                        while ((line = reader.ReadLine()) != null && line != ".")
+                            message.AppendLine(line);
+                        lock (Messages)
+                            Messages.Add(message.ToString());
+                    }
+                    writer.WriteLine("250 OK");
+                }
+                writer.WriteLine("221 Bye");
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        public void Dispose()
+        {
+            _listener.Stop();
         }
     }
 

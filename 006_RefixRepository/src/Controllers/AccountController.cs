@@ -39,7 +39,7 @@ namespace Refix.Repository.Controllers
                 if (FormsService.Authenticate(model.UserName, model.Password))
                 {
                     FormsService.SignIn(model.UserName, model.RememberMe);
-                    if (!string.IsNullOrEmpty(returnUrl))
+                    if (Url.IsLocalUrl(returnUrl))
                     {
                         return Redirect(returnUrl);
                     }

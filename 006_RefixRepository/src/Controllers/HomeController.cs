@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Web;
 using System.Web.Mvc;
 using Refix.Core;
 using System.Configuration;
@@ -30,14 +31,20 @@ namespace Refix.Repository.Controllers
             string basePath = Refix.Core.Configuration.LocalRepository;
             if (!string.IsNullOrEmpty(path))
             {
-                basePath = Path.Combine(basePath, path.Replace("~", "/"));
+                // The folder shown is kept inside the repository.
+                string root = Path.GetFullPath(basePath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                basePath = Path.GetFullPath(Path.Combine(root, path.Replace("~", "/")));
+                if (!(basePath + Path.DirectorySeparatorChar).StartsWith(root, StringComparison.Ordinal))
+                {
+                    throw new HttpException(404, "Not found");
+                }
             }
             bool uploadEnabled =
                 !string.IsNullOrEmpty(Refix.Core.Configuration.RemoteRepository) &&
                     !string.IsNullOrEmpty(ConfigurationManager.AppSettings["Refix.Upload.Email"]);
 
             DirectoryInfo info = new DirectoryInfo(basePath);
-            string componentName = path.Replace("~", ".");
+            string componentName = (path ?? "").Replace("~", ".");
             Core.Repository.Component component = new Core.Repository.LocalRepository().GetComponent(componentName, false);
             string[] versionNumbers = component == null ? new string[] { } : component.Versions.ConvertAll(v => v.Number).ToArray();
             List<BrowseEntry> directories = new List<DirectoryInfo>(info.GetDirectories().Where(d => !versionNumbers.Contains(d.Name))).ConvertAll(d => new BrowseEntry

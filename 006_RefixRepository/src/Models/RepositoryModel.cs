@@ -134,8 +134,11 @@ namespace Refix.Repository.Models
             {
                 port = 25;
             }
-            System.Net.Mail.SmtpClient sender = new System.Net.Mail.SmtpClient(ConfigurationManager.AppSettings["Refix.Email.Host"], port);
-            sender.Send(message);
+            using (message)
+            using (System.Net.Mail.SmtpClient sender = new System.Net.Mail.SmtpClient(ConfigurationManager.AppSettings["Refix.Email.Host"], port))
+            {
+                sender.Send(message);
+            }
         }
 
         public void ProcessZipData(Guid identifier)
