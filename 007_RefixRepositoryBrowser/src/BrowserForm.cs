@@ -113,7 +113,7 @@ namespace Refix.RepositoryBrowser
             }
 
             TreeViewContextMenuRemove.Enabled = visible;
-            FileMenuRemove.Enabled = visible;
+            FileMenuRemove.Enabled = visible && VersionDetailsListView.SelectedIndices.Count == 1;
         }
 
         private void ClearTreeView()
@@ -158,10 +158,11 @@ namespace Refix.RepositoryBrowser
 
         private void RemoveVersionFromComponent()
         {
+            // Nothing happens without a selected node, as after a right click on empty space.
+            if (TreeView.SelectedNode == null) return;
             var dialogResult = MessageBox.Show(Resources.REMOVE_VERSION_CONFIRMATION_PROMPT, Resources.REMOVE_CONFIRMATION_CAPTION, MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dialogResult == DialogResult.Yes)
             {
-                // Requires a selected node whose Tag is a RepositoryItem.
                 Presenter.RemoveRepositoryItem((RepositoryItem)TreeView.SelectedNode.Tag);
             }
         }
@@ -321,9 +322,14 @@ namespace Refix.RepositoryBrowser
         private void TreeView_MouseUp(object sender, MouseEventArgs e)
         {
             // A right click selects the node under the cursor, so the context menu Remove acts on
-            // that node. Over empty space GetNodeAt returns null and SelectedNode becomes null.
+            // that node. Over empty space GetNodeAt returns null and SelectedNode becomes null, so
+            // the details and actions of the version selected before go too.
             if (e.Button == MouseButtons.Right)
+            {
                 TreeView.SelectedNode = TreeView.GetNodeAt(e.X, e.Y);
+                if (TreeView.SelectedNode == null)
+                    SetVersionDetailsVisibility(false);
+            }
         }
 
         private void AlternativeVersion_TextChanged(object sender, EventArgs e)
