@@ -39,8 +39,8 @@ namespace Daltetec.Enterprise
 
         private static void InsertRows(SQLiteConnection connection, StringBuilder inserts)
         {
-            var command = new SQLiteCommand(inserts.ToString(), connection);
-            command.ExecuteNonQuery();
+            using (var command = new SQLiteCommand(inserts.ToString(), connection))
+                command.ExecuteNonQuery();
         }
 
         private static string GenerateInsertStatement(DataTable schema, IDataRecord record, string table)
@@ -61,8 +61,8 @@ namespace Daltetec.Enterprise
 
         private static void CreateTable(DataTable schema, SQLiteConnection connection, string table)
         {
-            var command = new SQLiteCommand(GenerateCreateStatement(schema, table), connection);
-            command.ExecuteNonQuery();
+            using (var command = new SQLiteCommand(GenerateCreateStatement(schema, table), connection))
+                command.ExecuteNonQuery();
         }
 
         private static string GenerateCreateStatement(DataTable schema, string table)
