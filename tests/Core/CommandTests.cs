@@ -76,6 +76,8 @@ namespace Refix.Tests.Core
                 Assert.Contains("SpecifiedVersion=\"1.1.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
                 // The redirect follows the upgrade, not the resolution before it.
                 Assert.Contains("<BindingRedirect AssemblyName=\"Refix.Test.A\" SpecifiedVersion=\"1.0.0.0\" ResolvedVersion=\"2.0.0.0\"", app);
+                // A component that the solution does not use has nothing to upgrade.
+                Assert.Equal(0, sample.Run("resolve", "/upgrade:Refix.Test.Z", "/offline"));
             }
         }
 

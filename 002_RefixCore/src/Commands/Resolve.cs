@@ -72,11 +72,11 @@ namespace Refix.Core.Commands
                         improved = false;
 
                         // The first entry of the group stands for the whole component. This relies
-                        // on the solution having resolved to one version per component, and the
-                        // First call throws if the name is not among the components.
-                        var reference = components
-                            .First(c => c.Key == thisComponent)
-                            .First();
+                        // on the solution having resolved to one version per component; a name that
+                        // is not among the components has nothing to upgrade.
+                        var group = components.FirstOrDefault(c => c.Key == thisComponent);
+                        if (group == null) break;
+                        var reference = group.First();
                         var oldReferenceVersion = reference.Version;
                         
                         var component = _localRepository.GetComponent(thisComponent);
