@@ -51,6 +51,7 @@ namespace Refix.Core.Structure
                 }
             }
 
+            var drawnReferences = References.Where(r => !r.Name.IsSystemAssemblyName()).ToList();
             foreach (var reference in References)
             {
                 // System assemblies are skipped, and their positions do not count in the list.
@@ -60,7 +61,7 @@ namespace Refix.Core.Structure
                     // The flag tells the visitor that this reference hangs directly under a
                     // project, and it is cleared after the visit.
                     positionAwareStructureVisitor.ProjectParent = true;
-                    positionAwareStructureVisitor.NextPosition = References.Where(r => !r.Name.IsSystemAssemblyName()).ToList().PositionOf(reference);
+                    positionAwareStructureVisitor.NextPosition = drawnReferences.PositionOf(reference);
                 }
                 visitor.Visit(reference);
                 if (positionAwareStructureVisitor != null)
