@@ -4,19 +4,19 @@ using System.IO;
 namespace Refix.Core
 {
     /// <summary>
-    /// The one place where commands write their output: a line is written only when Verbository is at
+    /// The one place where commands write their output: a line is written only when Verbosity is at
     /// least the verbosity it is written at (Normal unless given).
     /// </summary>
     public static class OutputWriter
     {
         private static TextWriter _writer = Console.Out;
 
-        private static OutputVerbosity _verbository = OutputVerbosity.Normal;
+        private static OutputVerbosity _verbosity = OutputVerbosity.Normal;
 
-        public static OutputVerbosity Verbository
+        public static OutputVerbosity Verbosity
         {
-            get { return _verbository; }
-            set { _verbository = value; }
+            get { return _verbosity; }
+            set { _verbosity = value; }
         }
 
         public static TextWriter Writer
@@ -26,7 +26,7 @@ namespace Refix.Core
 
         public static void Write(string format, params object[] args)
         {
-            if (_verbository >= OutputVerbosity.Normal)
+            if (_verbosity >= OutputVerbosity.Normal)
                 _writer.Write(Format(format, args));
         }
 
@@ -42,7 +42,7 @@ namespace Refix.Core
 
         public static void WriteLine(OutputVerbosity verbosity, string format, params object[] args)
         {
-            if (_verbository >= verbosity)
+            if (_verbosity >= verbosity)
                 _writer.WriteLine(Format(format, args));
         }
 

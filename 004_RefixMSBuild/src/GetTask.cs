@@ -49,7 +49,7 @@ namespace Refix.MSBuild
 
             // Verbosity is set on a shared static writer, so it affects every task that uses it
             // afterwards.
-            OutputWriter.Verbository = _verbosity;
+            OutputWriter.Verbosity = _verbosity;
             var success = commandWithOptions.Command.Execute();
 
             if (!success)

@@ -37,7 +37,7 @@ namespace Refix.MSBuild
 
             var commandWithOptions = new CommandWithOptions(postbuild);
 
-            OutputWriter.Verbository = _verbosity;
+            OutputWriter.Verbosity = _verbosity;
 
             var builder = new System.Text.StringBuilder();
             var writer = new System.IO.StringWriter(builder);

@@ -52,7 +52,7 @@ namespace Refix.MSBuild
                 commandWithOptions.Options.Add(new Refix.Core.Options.SuppressConfig());
             }
             
-            OutputWriter.Verbository = _verbosity;
+            OutputWriter.Verbosity = _verbosity;
 
             var builder = new System.Text.StringBuilder();
             var writer = new System.IO.StringWriter(builder);

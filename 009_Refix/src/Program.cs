@@ -31,9 +31,9 @@ namespace Refix
             }
 
             if (command.Options.Options.Any(o => o is Verbose))
-                OutputWriter.Verbository = OutputVerbosity.Verbose;
+                OutputWriter.Verbosity = OutputVerbosity.Verbose;
             if (command.Options.Options.Any(o => o is Quiet))
-                OutputWriter.Verbository = OutputVerbosity.Quiet;
+                OutputWriter.Verbosity = OutputVerbosity.Quiet;
 
             return command.Validate() && command.Execute() ? 0 : 1;
         }

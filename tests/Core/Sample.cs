@@ -26,7 +26,7 @@ namespace Refix.Tests.Core
         {
             var output = new StringWriter();
             OutputWriter.Writer = output;
-            OutputWriter.Verbository = OutputVerbosity.Normal;
+            OutputWriter.Verbosity = OutputVerbosity.Normal;
             var exitCode = Program.Main(args);
             Output = output.ToString();
             return exitCode;

@@ -28,7 +28,7 @@ namespace Refix.Core.Commands
                 return true;
             }
 
-            var txt = OutputWriter.Verbository == OutputVerbosity.Verbose ? Properties.ResourceDispenser.GetString("HELP_VERBOSE") : Properties.ResourceDispenser.GetString("HELP");
+            var txt = OutputWriter.Verbosity == OutputVerbosity.Verbose ? Properties.ResourceDispenser.GetString("HELP_VERBOSE") : Properties.ResourceDispenser.GetString("HELP");
             var version = typeof (Command).Assembly.GetName().Version;
             OutputWriter.WriteLine(OutputVerbosity.Quiet, txt, version);
 

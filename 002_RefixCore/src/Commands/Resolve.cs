@@ -250,7 +250,7 @@ namespace Refix.Core.Commands
 
         private static void WriteConflictingVersionsIfVerbose(IEnumerable<IGrouping<string, ReferenceVersion>> components)
         {
-            if (OutputWriter.Verbository == OutputVerbosity.Verbose)
+            if (OutputWriter.Verbosity == OutputVerbosity.Verbose)
             {
                 foreach (var conflictingComponents in components.Where(c => c.Select(v => v.Version).Distinct().Count() > 1))
                 {
@@ -486,7 +486,7 @@ namespace Refix.Core.Commands
 
         private static void ReportAnalysis(IEnumerable<IGrouping<string, ReferenceVersion>> components, string title)
         {
-            if (OutputWriter.Verbository == OutputVerbosity.Verbose)
+            if (OutputWriter.Verbosity == OutputVerbosity.Verbose)
             {
                 OutputWriter.WriteLine(title);
                 OutputWriter.WriteLine(String.Empty.PadRight(title.Length, '='));

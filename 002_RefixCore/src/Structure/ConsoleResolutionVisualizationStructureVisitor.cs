@@ -38,7 +38,7 @@ namespace Refix.Core.Structure
 
         protected override void WriteKey()
         {
-            if (OutputWriter.Verbository == OutputVerbosity.Verbose && !IsPlain)
+            if (OutputWriter.Verbosity == OutputVerbosity.Verbose && !IsPlain)
             {
                 var key = Properties.ResourceDispenser.GetString("VISUALIZER_KEY_TO_COLORS");
                 OutputWriter.WriteLine(key);

@@ -57,7 +57,7 @@ namespace Refix.Core.Structure
         public void AfterProcessSolution()
         {
             OutputWriter.WriteLine();
-            if (OutputWriter.Verbository == OutputVerbosity.Verbose)            
+            if (OutputWriter.Verbosity == OutputVerbosity.Verbose)            
                 WriteKey();
         }
 
