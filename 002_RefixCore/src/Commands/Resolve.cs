@@ -63,8 +63,7 @@ namespace Refix.Core.Commands
             {
                 foreach (var componentToUpgrade in _componentsToUpgrade)
                 {
-                    var thisComponent = componentToUpgrade;
-                    WriteUpgradeHeader(thisComponent);
+                    WriteUpgradeHeader(componentToUpgrade);
                  
                     var improved = true;
                     while (improved)
@@ -74,12 +73,12 @@ namespace Refix.Core.Commands
                         // The first entry of the group stands for the whole component. This relies
                         // on the solution having resolved to one version per component; a name that
                         // is not among the components has nothing to upgrade.
-                        var group = components.FirstOrDefault(c => c.Key == thisComponent);
+                        var group = components.FirstOrDefault(c => c.Key == componentToUpgrade);
                         if (group == null) break;
                         var reference = group.First();
                         var oldReferenceVersion = reference.Version;
                         
-                        var component = _localRepository.GetComponent(thisComponent);
+                        var component = _localRepository.GetComponent(componentToUpgrade);
                         if (component != null)
                         {
                             var orderedVersions = component.Versions.OrderBy(v => v.Number, _versionNumberComparer);
@@ -97,8 +96,8 @@ namespace Refix.Core.Commands
                                     {
                                         if (version.Number.IsMatchFor(alternativeVersion.Number))
                                         {
-                                            WriteUpgradeVersionAttempt(thisComponent, version, thisVersion);
-                                            TryUpgrade(solution, components, solutionFile, thisComponent, reference, version);
+                                            WriteUpgradeVersionAttempt(componentToUpgrade, version, thisVersion);
+                                            TryUpgrade(solution, components, solutionFile, componentToUpgrade, reference, version);
                                         }
                                     }
                                 }
@@ -109,7 +108,7 @@ namespace Refix.Core.Commands
                         // version, whose own alternatives may allow a further step up.
                         if (reference.Version != oldReferenceVersion)
                         {
-                            WriteUpgradedVersion(thisComponent, reference, oldReferenceVersion);
+                            WriteUpgradedVersion(componentToUpgrade, reference, oldReferenceVersion);
                             improved = true;
                         }
                     }
@@ -143,13 +142,11 @@ namespace Refix.Core.Commands
             var oldVersion = reference.Version;
             var saved = solution.ToList().ConvertAll(r => new { Reference = r, r.ResolvedVersion, References = r.References.ToList() });
             reference.Version = version.Number;
-            var upgrade = componentToUpgrade;
-            var versionNumber = version.Number;
             // Every project reference with this name is moved to the trial version before
             // resolving, so the whole solution is tested against it.
             solution.Projects
-                .ForEach(p=>p.References.Where(r=>r.Name == upgrade)
-                .ForEach(r => r.ResolvedVersion = versionNumber));
+                .ForEach(p=>p.References.Where(r=>r.Name == componentToUpgrade)
+                .ForEach(r => r.ResolvedVersion = version.Number));
             var result = TryToResolve(solution, solutionFile, components);
             
             // On failure the grouped reference goes back to the old version and every reference in
@@ -333,8 +330,7 @@ namespace Refix.Core.Commands
                 // modified reference matches both the name and the original version;
                 // SingleOrDefault throws if there are several.
                 reference.ResolvedVersion = reference.SpecifiedVersion;
-                var iReference = reference;
-                var version = versions.SingleOrDefault(v => v.Name == iReference.AssemblyName && v.OriginalVersion == iReference.SpecifiedVersion);
+                var version = versions.SingleOrDefault(v => v.Name == reference.AssemblyName && v.OriginalVersion == reference.SpecifiedVersion);
                 if (version != null && version.ResolvedVersion != null)
                 {
                     reference.ResolvedVersion = version.ResolvedVersion;
@@ -357,9 +353,7 @@ namespace Refix.Core.Commands
         {
             foreach (var dependency in dependencies)
             {
-                var dependency1 = dependency;
-
-                var version = versions.SingleOrDefault(v => v.Name == dependency1.Name && v.OriginalVersion == dependency1.Version);
+                var version = versions.SingleOrDefault(v => v.Name == dependency.Name && v.OriginalVersion == dependency.Version);
                 // The store is looked up by the dependency's own version, the original one of a
                 // changed version, so the redirect carries the culture and public key of the
                 // version being redirected from. A missing entry there would throw on target.
@@ -462,12 +456,11 @@ namespace Refix.Core.Commands
 
                 foreach (var version in unresolvedComponent.Value)
                 {
-                    var test = version;
                     var matchingVersions = unresolvedComponent.Value
                         .Select(v => new
                                          {
-                                             test = v,
-                                             testVersion = component.Versions.Where(d => d.Number == v.Version).SingleOrDefault()
+                                             referenced = v,
+                                             componentVersion = component.Versions.Where(d => d.Number == v.Version).SingleOrDefault()
                                          });
 
                     // A version is a candidate only if every other referenced version either
@@ -475,9 +468,9 @@ namespace Refix.Core.Commands
                     // 1.0 and 2.0 referenced and 1.0 naming 2.0 as an alternative, 2.0 qualifies
                     // but 1.0 does not unless 2.0 also names 1.0.
                     version.IsCandidate = matchingVersions
-                        .Select(a => a.test.Version == test.Version ||
-                            (a.testVersion != null && a.testVersion.AlternativeVersions.Any(c => test.Version.IsMatchFor(c.Number))))
-                        .All(matched => matched == true);
+                        .Select(a => a.referenced.Version == version.Version ||
+                            (a.componentVersion != null && a.componentVersion.AlternativeVersions.Any(c => version.Version.IsMatchFor(c.Number))))
+                        .All(matched => matched);
                 }
             }
 

@@ -45,7 +45,7 @@ namespace Refix.Core.Repository
         {
             OutputWriter.WriteLine(OutputVerbosity.Verbose, string.Format("Getting revision from: {0}/GetRevision.aspx/{1}", Url, assemblyName));
             var url = string.Format("{0}/GetRevision.aspx/{1}", Url, assemblyName);
-            var request = (HttpWebRequest) WebRequest.Create(url);
+            var request = WebRequest.Create(url);
 
            
             try
@@ -56,9 +56,7 @@ namespace Refix.Core.Repository
                     var buffer = new byte[100];
                     var length = response.GetResponseStream().Read(buffer, 0, 100);
                     var revision = Encoding.ASCII.GetString(buffer, 0, length);
-                    var intValue = int.Parse(revision);
-
-                    return intValue;
+                    return int.Parse(revision);
                 }
             }
             catch(WebException)
@@ -72,7 +70,7 @@ namespace Refix.Core.Repository
 
         private bool Download(string assemblyName, string requestUrl, string successMessage)
         {
-            var request = (HttpWebRequest)WebRequest.Create(requestUrl);
+            var request = WebRequest.Create(requestUrl);
 
             try
             {

@@ -80,8 +80,7 @@ namespace Refix.Core.Repository
 
                 foreach (var remoteVersion in remoteVersionComponent.Versions)
                 {
-                    var remoteVersionCopy = remoteVersion;
-                    var localVersion = localVersionComponent.Versions.SingleOrDefault(v => v.Number == remoteVersionCopy.Number);
+                    var localVersion = localVersionComponent.Versions.SingleOrDefault(v => v.Number == remoteVersion.Number);
 
                     if (localVersion == null)
                     {
@@ -91,13 +90,12 @@ namespace Refix.Core.Repository
                     {
                         foreach (var remoteAlternative in remoteVersion.AlternativeVersions)
                         {
-                            var remoteAlternativeCopy = remoteAlternative;
-                            if (localVersion.AlternativeVersions.All(a => a.Number != remoteAlternativeCopy.Number))
+                            if (localVersion.AlternativeVersions.All(a => a.Number != remoteAlternative.Number))
                                 localVersion.AlternativeVersions.Add(remoteAlternative);
                         }
 
                         if (!string.IsNullOrEmpty(remoteVersion.ReplaceWithVersion))
-                            localVersion.ReplaceWithVersion = remoteVersionCopy.ReplaceWithVersion;
+                            localVersion.ReplaceWithVersion = remoteVersion.ReplaceWithVersion;
                     }
                 }
 

@@ -20,7 +20,7 @@ namespace Refix.Core.Repository
                 var yParsed = int.TryParse(yParts[index], out yNumber);
 
                 int comparison;
-                if (xParsed && yParsed != false)
+                if (xParsed && yParsed)
                     comparison = xNumber.CompareTo(yNumber);
                 else
                     comparison = xParts[index].CompareTo(yParts[index]);

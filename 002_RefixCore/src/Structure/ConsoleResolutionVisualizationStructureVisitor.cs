@@ -19,14 +19,14 @@ namespace Refix.Core.Structure
                 OutputWriter.Write(binaryReference.OriginalVersion);                            
             else if (grouping.Select(r => r.Version).Distinct().Count() == 1)
             {
-                var solution = grouping.First();
+                var resolved = grouping.First();
 
                 if (binaryReference.OriginalVersion == binaryReference.ResolvedVersion)
                     using (OutputWriter.Highlight(ConsoleColor.Green, !IsPlain))
                         OutputWriter.Write(binaryReference.OriginalVersion);
                 else
                     using (OutputWriter.Highlight(ProjectParent ? ConsoleColor.Green : ConsoleColor.Yellow, !IsPlain))
-                        OutputWriter.Write("{0} => {1}", binaryReference.OriginalVersion, solution.Version);
+                        OutputWriter.Write("{0} => {1}", binaryReference.OriginalVersion, resolved.Version);
             }
             else
                 using (OutputWriter.Highlight(ConsoleColor.Red, !IsPlain))

@@ -20,10 +20,8 @@ namespace Refix.Core.Structure
 
         public IEnumerator<BinaryReference> GetEnumerator()
         {
-            return Projects.SelectMany(project => project.References,
-                                       (project, reference) => new {project, reference})
-                .SelectMany(a => RecurseReferences(a.reference),
-                            (a, subReference) => subReference)
+            return Projects.SelectMany(project => project.References)
+                .SelectMany(RecurseReferences)
                 .GetEnumerator();
         }
 

@@ -86,10 +86,9 @@ namespace Refix.Core.Structure
 
             foreach (ProjectFile projectFile in solutionFile.CachedProjectFiles.Values)
             {
-                ProjectFile projectFile1 = projectFile;
                 // Project names are file names, so Single relies on each project file appearing
                 // once in the solution.
-                Project project = solution.Projects.Single(p => p.Name == projectFile1.FileName);
+                Project project = solution.Projects.Single(p => p.Name == projectFile.FileName);
 
                 ProjectFile dependencyFile = projectFile.GetDependencyFile();
                 if (!AddProjectReferences(dependencyFile, solution, project.ProjectReferences))
@@ -109,22 +108,20 @@ namespace Refix.Core.Structure
                                                                                Solution solution)
         {
             Dictionary<string, List<string>> highestVersionReferenceByName =
-                solution.Projects.SelectMany(project => project.References,
-                                             (project, reference) => new {project, reference})
-                    .Where(a => !a.reference.OriginalVersion.IsNullOrEmpty())
-                    .Select(a => a.reference.Name)
+                solution.Projects.SelectMany(project => project.References)
+                    .Where(reference => !reference.OriginalVersion.IsNullOrEmpty())
+                    .Select(reference => reference.Name)
                     .Distinct().ToDictionary(name => name, name => new List<string>());
 
             List<string> names = highestVersionReferenceByName.Keys.ToList();
             foreach (var name in names)
             {
                 highestVersionReferenceByName[name] =
-                    solution.Projects.SelectMany(project => project.References,
-                                                 (project, reference) => new {project, reference})
-                        .Where(a => !a.reference.OriginalVersion.IsNullOrEmpty())
-                        .Where(a => a.reference.Name == name)
-                        .Select(a => a.reference.OriginalVersion)
-                        .Distinct().ToList()
+                    solution.Projects.SelectMany(project => project.References)
+                        .Where(reference => !reference.OriginalVersion.IsNullOrEmpty())
+                        .Where(reference => reference.Name == name)
+                        .Select(reference => reference.OriginalVersion)
+                        .Distinct()
                         .OrderByDescending(version => version, new VersionNumberComparer()).ToList();
             }
 
@@ -161,12 +158,11 @@ namespace Refix.Core.Structure
         {
             foreach (ProjectReference reference in dependencyFile.ProjectReferences)
             {
-                ProjectReference reference1 = reference;
                 // The match is by file name without extension, so two projects with the same base
                 // name in different folders make SingleOrDefault throw.
                 Project project =
                     solution.Projects.SingleOrDefault(
-                        p => Path.GetFileNameWithoutExtension(p.Name) == Path.GetFileNameWithoutExtension(reference1.Path));
+                        p => Path.GetFileNameWithoutExtension(p.Name) == Path.GetFileNameWithoutExtension(reference.Path));
                 if (project == null)
                 {
                     OutputWriter.WriteLine(OutputVerbosity.Quiet, ResourceDispenser.GetString("PROJECT_REFERENCE_NOT_FOUND"),
