@@ -235,12 +235,12 @@ namespace Refix.RepositoryBrowser
                 Invoke(new Action<TreeNode, bool>(ToggleFolderIcon), node, open);
                 return;
             }
-            // Only nodes showing a folder image are switched between 1 (open) and 2 (closed).
+            // Only nodes showing a folder image are switched between open and closed.
             // Nodes with any other icon keep it.
-            if (open && node.ImageIndex == 2)
-                node.ImageIndex = 1;
-            if (!open && node.ImageIndex == 1)
-                node.ImageIndex = 2;
+            if (open && node.ImageIndex == (int)RepositoryItemState.FolderClosed)
+                node.ImageIndex = (int)RepositoryItemState.Folder;
+            if (!open && node.ImageIndex == (int)RepositoryItemState.Folder)
+                node.ImageIndex = (int)RepositoryItemState.FolderClosed;
         }
 
         private void FileMenuExit_Click(object sender, EventArgs e)
