@@ -25,7 +25,7 @@ namespace Daltetec.Enterprise
                 inserts.AppendLine(GenerateInsertStatement(reader.GetSchemaTable(), reader, table));
                 rowCount++;
 
-                // Every 2000 rows the collected inserts are executed and the buffer is reset.
+                // Every BufferSize rows the collected inserts are executed and the buffer is reset.
                 if (rowCount == BufferSize)
                 {
                     InsertRows(connection, inserts);

@@ -10,7 +10,7 @@ namespace Daltetec.Enterprise
     {
         public void Import(Stream stream, int batchSize, IBatchImport batchImport)
         {
-            var dataTable = new List<DataRow>();
+            var rows = new List<DataRow>();
             using (var tarReader = new TaxingAreaRateReader(stream))
             {
                 if (!tarReader.Validate())
@@ -22,22 +22,22 @@ namespace Daltetec.Enterprise
                     taxData = tarReader.Read();
                     if (taxData == null)
                         break;
-                    dataTable.Add(taxData.ToDataRow());
+                    rows.Add(taxData.ToDataRow());
 
                     // Batches are flushed when exactly batchSize rows have accumulated; a
                     // batchSize of zero or less never matches, so every row waits for the final
                     // write.
-                    if (dataTable.Count == batchSize)
+                    if (rows.Count == batchSize)
                     {
-                        batchImport.Write(dataTable.ToArray());
-                        dataTable.Clear();
+                        batchImport.Write(rows.ToArray());
+                        rows.Clear();
                     }
                 }
             }
 
             // Flushes the remaining rows after the reader is disposed; this can be an empty array
             // when the row count is an exact multiple of batchSize.
-            batchImport.Write(dataTable.ToArray());
+            batchImport.Write(rows.ToArray());
         }
     }
 }

@@ -31,25 +31,17 @@ namespace Daltetec.Enterprise.Model
 
         public DataRow ToDataRow()
         {
-            DataTable t = new DataTable();
-            DataColumnCollection c = t.Columns;
-            c.AddRange(new DataColumn[] { new DataColumn("Npa"), new DataColumn("Nxx"),  new DataColumn("LowLine"), 
+            DataTable table = new DataTable();
+            table.Columns.AddRange(new DataColumn[] { new DataColumn("Npa"), new DataColumn("Nxx"),  new DataColumn("LowLine"), 
                 new DataColumn("HighLine"), new DataColumn("Code"), new DataColumn("CompanyCode"), 
                 new DataColumn("Start"), new DataColumn("End")});
-            object d_start = null;
-            if (Start != null)
-                d_start = Start.Value;
-            object d_end = null;
-            if (End != null)
-                d_end = End.Value;
-
             // NewRow leaves the row detached from its new throwaway table, so callers must add or
             // import it into their own table.
-            DataRow r = t.NewRow();
+            DataRow row = table.NewRow();
             // Values must stay in the same order as the columns added above; a null here leaves
             // that column at its default.
-            r.ItemArray = new object[] { Npa, Nxx, LowLine, HighLine, Code, CompanyCode, d_start, d_end };
-            return r;
+            row.ItemArray = new object[] { Npa, Nxx, LowLine, HighLine, Code, CompanyCode, Start, End };
+            return row;
         }
 
     }
