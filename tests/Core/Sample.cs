@@ -42,9 +42,9 @@ namespace Refix.Tests.Core
             return File.ReadAllText(Path(parts));
         }
 
-        public void Edit(string text, string oldText, string newText)
+        public void Edit(string relativePath, string oldText, string newText)
         {
-            var file = Path(text.Split('/'));
+            var file = Path(relativePath.Split('/'));
             File.WriteAllText(file, File.ReadAllText(file).Replace(oldText, newText));
         }
 
