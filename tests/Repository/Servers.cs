@@ -13,7 +13,7 @@ using Refix.Tests.Core;
 namespace Refix.Tests.Repository
 {
     /// <summary>
-    /// Three copies of the repository web app, each served by 006_RefixRepository/serve on this
+    /// Three copies of the repository web app, each served by Refix.Repository/serve on this
     /// machine: Main (Direct uploads, the sample repository, Upstream as its own remote: the one the
     /// tests' refix talks to), Upstream (moderated uploads, an empty repository, mail to uploaders
     /// sent to Mails) and Denying.
@@ -31,9 +31,9 @@ namespace Refix.Tests.Repository
         {
             Mails = new Mailbox(18434);
             var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "006_RefixRepository", "serve")))
+            while (!File.Exists(Path.Combine(root, "Refix.Repository", "serve")))
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
-            var source = Path.Combine(root, "006_RefixRepository");
+            var source = Path.Combine(root, "Refix.Repository");
 
             MainApp = App(source, Path.Combine(root, "samples", "repository"), "Direct", Upstream, "me@example.com");
             UpstreamApp = App(source, null, "Moderated", "", "");
